@@ -2,7 +2,6 @@ using UnityEngine;
 using DG.Tweening;
 using System.Collections.Generic;
 using ExitGames.Client.Photon;
-using Photon;
 using System;
 using UnityEngine.UI;
 

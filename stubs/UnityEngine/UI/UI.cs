@@ -1,0 +1,29 @@
+// Stand-in for UnityEngine.UI: Text, Image, InputField and ScrollRect hold their values; nothing is drawn.
+namespace UnityEngine.UI
+{
+    public class Graphic : Behaviour
+    {
+        public Color color = Color.white;
+    }
+
+    public class Text : Graphic
+    {
+        public string text = "";
+    }
+
+    public class Image : Graphic
+    {
+        public Sprite sprite;
+        public float fillAmount = 1f;
+    }
+
+    public class InputField : Behaviour
+    {
+        public string text = "";
+    }
+
+    public class ScrollRect : Behaviour
+    {
+        public float horizontalNormalizedPosition;
+    }
+}
