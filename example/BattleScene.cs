@@ -50,7 +50,9 @@ static class BattleScene
 
         // The screens, as they are laid out and shown at the start.
         GameObject topBar = global::Build.Obj("topBar", world.transform);
-        global::Build.Nest(topBar, sm.txt_Timer, sm.txt_redTeamPoint, sm.txt_blueTeamPoint, sm.redBG, sm.blueBG, MenuScene.Get<Text>(shm, "s_txt_MenuWarsupply"));
+        global::Build.Nest(topBar, sm.txt_Timer, sm.txt_redTeamPoint, sm.txt_blueTeamPoint, sm.redBG, sm.blueBG, MenuScene.Get<Text>(shm, "s_txt_MenuWarsupply"),
+            lm.txt_MenuRank, lm.img_MenuRank, lm.txt_MenuLevel);
+        global::Build.Nest(lm.levelScreen, lm.img_fx_rank, lm.txt_fx_level);
         GameObject deploymentMain = MenuScene.Get<GameObject>(sm, "s_deploymentMainScreen");
         GameObject scoreboard = MenuScene.Get<GameObject>(sm, "s_scoreboardScreen");
         global::Build.Nest(scoreboard, sm.redList, sm.blueList);
@@ -70,7 +72,7 @@ static class BattleScene
         }
         global::Build.Nest(hudScreen, MenuScene.Get<ScrollRect>(shm, "s_sv_killIcons"), MenuScene.Get<GameObject>(shm, "s_cont_killIcons").transform);
         sm.allUI = new List<GameObject> { topBar, generalButtons, notifyScreen, hudScreen };
-        MenuScene.Hide(deploymentMain, btn_suicide, sm.endingCam, sm.endScreen, sm.img_resultTargetRank.gameObject, hudScreen, lm.levelScreen);
+        MenuScene.Hide(deploymentMain, scoreboard, MenuScene.Get<GameObject>(sm, "s_optionsScreen"), btn_suicide, sm.endingCam, sm.endScreen, sm.img_resultTargetRank.gameObject, hudScreen, lm.levelScreen);
     }
 
     static AchievementsManager.Achievement Achievement(string name, AchievementsManager.Achievement.AchievementType type, int goal, int points)

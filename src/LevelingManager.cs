@@ -37,6 +37,7 @@ public class LevelingManager : MonoBehaviour {
 	public AudioClip levelClip3;
 	void Awake(){
 		GameSettings.SetKeys ();
+		CalculateLevelInfos ();
 		if (!EncryptedPlayerPrefs.HasKey ("level")) {
 			EncryptedPlayerPrefs.SetInt ("level",1);
 		}

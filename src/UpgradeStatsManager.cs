@@ -88,9 +88,8 @@ public class UpgradeStatsManager : MonoBehaviour {
         {
             btn_Upgrade.SetActive(true);
             nextCostParent.SetActive(true);
-            // The upgrade button turns green whenever the supply total is zero or above; the price
-            // is not compared here.
-            if (0 <= upgradeManager.totalWarSupply)
+            // The upgrade button turns green when the supply covers the next level's price.
+            if (pus[level].upgradePrice <= upgradeManager.totalWarSupply)
             {
                 img_Upgrade.color = upgradeGreenColor;
             }
@@ -178,7 +177,7 @@ public class UpgradeStatsManager : MonoBehaviour {
         {
             btn_Upgrade.SetActive(true);
             nextCostParent.SetActive(true);
-            if (0 <= upgradeManager.totalWarSupply)
+            if (tus[level].upgradePrice <= upgradeManager.totalWarSupply)
             {
                 img_Upgrade.color = upgradeGreenColor;
             }
@@ -250,8 +249,8 @@ public class UpgradeStatsManager : MonoBehaviour {
         {
             btn_Upgrade.SetActive(true);
             nextCostParent.SetActive(true);
-            // Green as long as the supply total is zero or above, whatever the price.
-            if (0 <= upgradeManager.totalWarSupply)
+            // Green when the supply covers the next level's price.
+            if (sus[level].upgradePrice <= upgradeManager.totalWarSupply)
             {
                 img_Upgrade.color = upgradeGreenColor;
             }

@@ -55,6 +55,7 @@ public static class PhotonNetwork
     static readonly List<Action> pending = new List<Action>();
     static readonly Dictionary<int, List<GameObject>> instantiated = new Dictionary<int, List<GameObject>>();
     static CloudRegionCode region;
+    static bool connecting;
     static int lastViewId;
 
     public static readonly List<SentRPC> sentRPCs = new List<SentRPC>();
@@ -76,13 +77,15 @@ public static class PhotonNetwork
 
     public static bool ConnectToRegion(CloudRegionCode code, string gameVersion)
     {
-        if (connected)
+        if (connected || connecting)
         {
             Debug.LogError("ConnectToRegion() failed. Can only connect while disconnected.");
             return false;
         }
+        connecting = true;
         Later(() =>
         {
+            connecting = false;
             connected = true;
             region = code;
             Callback("OnJoinedLobby");
@@ -90,8 +93,11 @@ public static class PhotonNetwork
         return true;
     }
 
+    /// <summary>Drops the connection, and with it what the server had not answered yet.</summary>
     public static void Disconnect()
     {
+        pending.Clear();
+        connecting = false;
         connected = false;
         LeaveRoom();
         Later(() => Callback("OnDisconnectedFromPhoton"));
@@ -233,6 +239,7 @@ public static class PhotonNetwork
         sentRPCs.Clear();
         room = null;
         connected = false;
+        connecting = false;
         isMessageQueueRunning = true;
         lastViewId = 0;
         player = new PhotonPlayer(true, -1, "");
