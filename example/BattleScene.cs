@@ -45,6 +45,7 @@ static class BattleScene
         dm.redTeam = Team("Red Force", new Vector3(-50, 0, 0));
         dm.blueTeam = Team("Blue Force", new Vector3(50, 0, 0));
         dm.planeSpawnHeight = 3f;
+        global::Build.Obj("Ground", null, new Vector3(0, -1000, 0), typeof(SphereCollider)).GetComponent<SphereCollider>().radius = 1000f;
         global::Build.Fill(world);
         MenuScene.SetField(world.GetComponent<HitSoundEffects>(), "s_metalHitClips", new List<AudioClip> { new AudioClip { name = "metal1" }, new AudioClip { name = "metal2" } });
 

@@ -86,7 +86,7 @@ static class Build
         return o;
     }
 
-    static Component Of(GameObject go, Type t)
+    public static Component Of(GameObject go, Type t)
     {
         return go.GetComponents<Component>().FirstOrDefault(c => t.IsInstanceOfType(c));
     }

@@ -26,10 +26,39 @@ static class Play
         Host.Start();
         Run("wait 0.2", "click Menu act_EUServer", "wait 0.1", "type if_playerName " + playerName, "click Menu act_OnlineBattle", "wait 0.2");
         Assert.Equal(2, Engine.sceneIndex);
+        // The score HUD's window is static: let any earlier one close.
+        Run("wait 4.1");
     }
 
     public static void NoErrors()
     {
         Assert.Empty(Engine.errors);
+    }
+}
+
+/// <summary>The battle's players: the local soldier, and remote ones through the server stand-in.</summary>
+static class Battle
+{
+    public static PlayerHealth Deploy(string handler)
+    {
+        Play.Run("click World " + handler, "wait 0.1");
+        return Play.Get<PlayerHealth>(PhotonNetwork.player.NickName);
+    }
+
+    /// <summary>A remote player's soldier near the given one, set up as its own client does.</summary>
+    public static PlayerHealth Remote(string nickName, string team, Vector3 position, string prefab = "assault")
+    {
+        PhotonPlayer player = PhotonNetwork.AddRemotePlayer(nickName);
+        player.SetTeam(team == "Red Force" ? PunTeams.Team.red : PunTeams.Team.blue);
+        PlayerHealth ph = PhotonNetwork.RemoteInstantiate(player, prefab, position, Quaternion.identity).GetComponent<PlayerHealth>();
+        ph.pv.RPC("SetupSoldier", PhotonTargets.All, 0, 1f, 100, 100);
+        ph.pv.RPC("SetTeamMesh", PhotonTargets.All, team, nickName);
+        Engine.Frame();
+        return ph;
+    }
+
+    public static SoldierHitBox HitBox(PlayerHealth ph, string name)
+    {
+        return ph.transform.GetChild(0).Find(name).GetComponent<SoldierHitBox>();
     }
 }

@@ -151,6 +151,11 @@ public static class PhotonNetwork
     /// <summary>Clones the Resources prefab; its views get new ids owned by the local player.</summary>
     public static GameObject Instantiate(string prefabName, Vector3 position, Quaternion rotation, byte group)
     {
+        return Spawn(player, prefabName, position, rotation);
+    }
+
+    static GameObject Spawn(PhotonPlayer owner, string prefabName, Vector3 position, Quaternion rotation)
+    {
         GameObject prefab = Resources.Load(prefabName) as GameObject;
         if (prefab == null)
         {
@@ -160,13 +165,13 @@ public static class PhotonNetwork
         List<PhotonView> views = Views(prefab.transform);
         foreach (PhotonView v in views)
         {
-            v.viewID = player.ID * 1000 + ++lastViewId;
-            v.ownerId = player.ID;
+            v.viewID = owner.ID * 1000 + ++lastViewId;
+            v.ownerId = owner.ID;
         }
         GameObject go = UnityEngine.Object.Instantiate(prefab, position, rotation);
         foreach (PhotonView v in views) v.viewID = v.ownerId = 0;
-        if (!instantiated.ContainsKey(player.ID)) instantiated[player.ID] = new List<GameObject>();
-        instantiated[player.ID].Add(go);
+        if (!instantiated.ContainsKey(owner.ID)) instantiated[owner.ID] = new List<GameObject>();
+        instantiated[owner.ID].Add(go);
         return go;
     }
 
@@ -199,6 +204,12 @@ public static class PhotonNetwork
         room.players.Add(remote);
         Later(() => Callback("OnPhotonPlayerConnected", remote));
         return remote;
+    }
+
+    /// <summary>What a remote player's PhotonNetwork.Instantiate makes here.</summary>
+    public static GameObject RemoteInstantiate(PhotonPlayer owner, string prefabName, Vector3 position, Quaternion rotation)
+    {
+        return Spawn(owner, prefabName, position, rotation);
     }
 
     /// <summary>Hands the master to another player: OnMasterClientSwitched on the next frame.</summary>
