@@ -4,7 +4,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Scene 2, the battle: the World object (PhotonView 1 and the managers), the two teams with their
-/// spawn points.
+/// spawn points, two tanks, a turret, a conquest flag and the ground.
 /// </summary>
 static class BattleScene
 {
@@ -45,6 +45,13 @@ static class BattleScene
         dm.redTeam = Team("Red Force", new Vector3(-50, 0, 0));
         dm.blueTeam = Team("Blue Force", new Vector3(50, 0, 0));
         dm.planeSpawnHeight = 3f;
+        // Red soldiers spawn by the light tank, leave it by the turret, and stand on the flag.
+        Vehicles.Tank("lightTank", SetupTankStats.TankType.light, new Vector3(-46, 0, 0), 10);
+        Vehicles.Tank("heavyTank", SetupTankStats.TankType.heavy, new Vector3(46, 0, 0), 12);
+        Vehicles.Turret("turret", new Vector3(-36, 0, 3), 20);
+        GameObject flag = global::Build.Obj("flag", null, new Vector3(-54, 0, 0), typeof(SphereCollider), typeof(ConquestFlag));
+        flag.GetComponent<SphereCollider>().isTrigger = true;
+        flag.GetComponent<SphereCollider>().radius = 5f;
         global::Build.Obj("Ground", null, new Vector3(0, -1000, 0), typeof(SphereCollider)).GetComponent<SphereCollider>().radius = 1000f;
         global::Build.Fill(world);
         MenuScene.SetField(world.GetComponent<HitSoundEffects>(), "s_metalHitClips", new List<AudioClip> { new AudioClip { name = "metal1" }, new AudioClip { name = "metal2" } });
@@ -86,7 +93,7 @@ static class BattleScene
         Transform team = global::Build.Obj(name, null, position).transform;
         for (int i = 0; i < 3; i++)
         {
-            global::Build.Obj("spawn" + (i + 1), team, new Vector3(0, 0, i * 4 - 4));
+            global::Build.Obj("spawn" + (i + 1), team, new Vector3(0, 0, i * 2 - 2));
         }
         return team;
     }

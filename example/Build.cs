@@ -53,7 +53,7 @@ static class Build
             else if (t == typeof(RectTransform)) f.SetValue(target, Obj(name, owner.transform, typeof(RectTransform), typeof(UnityEngine.UI.Image)).transform);
             else if (typeof(Component).IsAssignableFrom(t)) f.SetValue(target, Of(Obj(name, owner.transform, t), t));
             else if (typeof(UnityEngine.Object).IsAssignableFrom(t)) f.SetValue(target, Named((UnityEngine.Object)Activator.CreateInstance(t), name));
-            else if (t.IsClass && t.IsSerializable && t != typeof(string))
+            else if (t.IsClass && t.IsSerializable && !t.IsArray && t != typeof(string))
             {
                 object inner = Activator.CreateInstance(t);
                 FillFields(inner, owner, name + ".");

@@ -29,6 +29,9 @@ static class Prefabs
             Fill(scoreRow);
             scoreRow.GetComponent<LeaderboardPrefab>().myColor = Color.yellow;
             explosion = Obj("explosion", null, typeof(ParticleSystem));
+            bomb = Obj("bomb", null, typeof(Rigidbody), typeof(SphereCollider), typeof(PlaneBomb));
+            bomb.GetComponent<SphereCollider>().radius = 0.3f;
+            bomb.GetComponent<PlaneBomb>().explosionPrefab = explosion;
             grenade = Grenade("grenade");
             antiTankGrenade = Grenade("antiTankGrenade");
             Engine.RegisterPrefab("Mine", Mine());
@@ -37,6 +40,10 @@ static class Prefabs
             foreach (SetupSoldierStats.SoldierType type in Enum.GetValues(typeof(SetupSoldierStats.SoldierType)))
             {
                 Engine.RegisterPrefab(type.ToString(), Soldier(type));
+            }
+            foreach (SetupPlaneStats.PlaneType type in Enum.GetValues(typeof(SetupPlaneStats.PlaneType)))
+            {
+                Engine.RegisterPrefab(type.ToString(), Vehicles.Plane(type));
             }
         }
         finally
@@ -189,7 +196,6 @@ static class Prefabs
     {
         GameObject go = Obj(name, body.transform, new Vector3(0, height, 0), typeof(SphereCollider), typeof(SoldierHitBox));
         go.tag = "HitBox";
-        go.GetComponent<SphereCollider>().isTrigger = true;
         go.GetComponent<SphereCollider>().radius = 0.3f;
         SoldierHitBox hitBox = go.GetComponent<SoldierHitBox>();
         hitBox.ph = ph;

@@ -51,9 +51,10 @@ public class TankNetwork : Photon.MonoBehaviour {
 		isUsing = true;
 		print(111111);
 		print("turret name=" + gameObject.name);
-		// Throws if the driver's view is gone, which can happen when buffered RPCs replay after
-		// that player leaves.
-		currentDriver = PhotonView.Find(viewID).GetComponent<PlayerVehicleManager>();
+		// Find returns null when the driver's view is gone, which can happen when buffered RPCs
+		// replay after that player leaves; the master's periodic check then frees the tank.
+		PhotonView driverView = PhotonView.Find(viewID);
+		currentDriver = driverView != null ? driverView.GetComponent<PlayerVehicleManager>() : null;
 		print(222222);
 		LevelingManager levelingManager = WorldManager.worldTransform.GetComponent<LevelingManager>();
 		if (level >= 0 && level < levelingManager.levels.Count()) {

@@ -229,6 +229,9 @@ public static class PhotonNetwork
     internal static void DeliverPending()
     {
         if (!isMessageQueueRunning) return;
+        if (room != null && Engine.frameCount % 6 == 0)
+            foreach (GameObject go in Engine.objects.ToList())
+                foreach (PhotonView view in go.GetComponents<PhotonView>()) view.Serialize();
         List<Action> now = pending.ToList();
         pending.Clear();
         foreach (Action a in now) a();

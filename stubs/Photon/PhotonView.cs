@@ -88,6 +88,9 @@ public class PhotonView : Photon.MonoBehaviour
     public int viewID;
     /// <summary>The owning player's ID; 0 is a scene view, which has no owner.</summary>
     public int ownerId;
+    public List<Component> ObservedComponents = new List<Component>();
+    /// <summary>What the owner's OnPhotonSerializeView last wrote, as sent to the others (for tests).</summary>
+    public object[] lastSent;
 
     public PhotonPlayer owner { get { return PhotonNetwork.FindPlayer(ownerId); } }
 
@@ -102,6 +105,30 @@ public class PhotonView : Photon.MonoBehaviour
             foreach (Component c in go.components)
                 if (c is PhotonView v && v.viewID == viewID) return v;
         return null;
+    }
+
+    /// <summary>The owner writes its observed components' state ten times a second.</summary>
+    internal void Serialize()
+    {
+        if (!isMine || ObservedComponents.Count == 0) return;
+        PhotonStream stream = new PhotonStream(true, null);
+        Observe(stream);
+        lastSent = stream.ToArray();
+    }
+
+    /// <summary>The owner's state arrives here: the observed components read it (for tests).</summary>
+    public void Receive(object[] data)
+    {
+        Observe(new PhotonStream(false, data));
+    }
+
+    void Observe(PhotonStream stream)
+    {
+        foreach (Component c in ObservedComponents)
+        {
+            MethodInfo m = Engine.FindMethod(c.GetType(), "OnPhotonSerializeView", 2);
+            if (m != null) Engine.Call(c, m, new object[] { stream, new PhotonMessageInfo { sender = owner, photonView = this } });
+        }
     }
 
     public void TransferOwnership(PhotonPlayer newOwner) { TransferOwnership(newOwner.ID); }

@@ -91,6 +91,7 @@ namespace UnityEngine
             pressed.Clear();
             keysDown.Clear();
             errors.Clear();
+            buildingAssets = false;
             pendingScene = null;
             sceneIndex = -1;
             frameCount = 0;

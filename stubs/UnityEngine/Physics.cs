@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine's physics: every collider is a sphere (radius 0.5 unless set) at its
-// transform's position. Overlap and ray queries, and each frame the trigger messages
+// transform's position. Overlap and ray queries (rays pass through triggers, as if they were on the
+// Ignore Raycast layer, and through a collider they start in), and each frame the trigger messages
 // (OnTriggerEnter, OnTriggerStay, OnTriggerExit) and OnCollisionEnter. Nothing moves by itself.
 using System;
 using System.Collections.Generic;
@@ -73,7 +74,7 @@ namespace UnityEngine
             foreach (Collider c in All())
             {
                 Vector3 toCenter = c.transform.position - origin;
-                if (toCenter.magnitude <= c.radius) continue;
+                if (c.isTrigger || toCenter.magnitude <= c.radius) continue;
                 float along = Vector3.Dot(toCenter, dir);
                 float miss = toCenter.sqrMagnitude - along * along;
                 if (along < 0 || miss > c.radius * c.radius) continue;
