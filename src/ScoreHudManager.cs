@@ -105,7 +105,7 @@ public class ScoreHudManager : MonoBehaviour
     static AchievementsManager achievementsManager;
 
     void Awake() {
-        totalWarsupply = PlayerPrefs.GetInt("warSupply");
+        totalWarsupply = EncryptedPlayerPrefs.GetInt("warSupply");
 		ic_tank = s_ic_tank;
         ic_plane = s_ic_plane;
         ic_turret = s_ic_turret;
@@ -131,7 +131,7 @@ public class ScoreHudManager : MonoBehaviour
 		sv_killIcons.horizontalNormalizedPosition = 1f;
         hudScreen = s_hudScreen;
         achievementsManager = GetComponent<AchievementsManager>();
-        txt_MenuWarsupply.text = PlayerPrefs.GetInt("warSupply").ToString();
+        txt_MenuWarsupply.text = EncryptedPlayerPrefs.GetInt("warSupply").ToString();
         icons = new List<GameObject>();
     }
 
@@ -262,7 +262,9 @@ public class ScoreHudManager : MonoBehaviour
             }
 
         }
-        tmp_warSupplyPoint = warsupplyPoint + point;
+        // Added to what is pending, not to the eased shown value, so events in the same frame all
+        // count.
+        tmp_warSupplyPoint += point;
         if (hudReason == "damage")
         {
             if (isDestroyed)
@@ -330,7 +332,7 @@ public class ScoreHudManager : MonoBehaviour
                 txt_warSupply.DOFade(endValue: 1f, duration: .5f);
                 // The timer has not been reset yet, so this is still the time since the previous
                 // event. Inside the window the category totals accumulate. Otherwise they are all
-                // zeroed and this point is shown alone.
+                // zeroed and this point starts its category's total.
                 if (curretHudTimer < hudResetTimer)
                 {
                     isFading = false;
@@ -374,6 +376,7 @@ public class ScoreHudManager : MonoBehaviour
 
                     if (hitObjectType == "soldier")
                     {
+                        hitSoldierPoint = point;
                         txt_enemyHit.transform.SetSiblingIndex(0);
                         txt_enemyHit.text = "ENEMY HIT +" + point;
                         txt_enemyHit.color = killColor;
@@ -392,7 +395,7 @@ public class ScoreHudManager : MonoBehaviour
                     else
                     {
                         print("HOAYDA 2");
-                        hitVehiclePoint = 0;
+                        hitVehiclePoint = point;
                         txt_vehicleHit.transform.SetSiblingIndex(0);
                         txt_vehicleHit.text = "VEHICLE HIT +" + point;
                         txt_vehicleHit.color = Color.white;
@@ -423,7 +426,7 @@ public class ScoreHudManager : MonoBehaviour
                 hitSoldierPoint = 0;
                 hitVehiclePoint = 0;
                 hitOverkillPoint = 0;
-                capturingFlagPoint = 0;
+                capturingFlagPoint = point;
                 achivmentPoint = 0;
 
                 txt_capturing.transform.SetSiblingIndex(0);
@@ -454,7 +457,7 @@ public class ScoreHudManager : MonoBehaviour
                 hitVehiclePoint = 0;
                 hitOverkillPoint = 0;
                 capturingFlagPoint = 0;
-                achivmentPoint = 0;
+                achivmentPoint = point;
 
                 txt_achivement.transform.SetSiblingIndex(0);
                 txt_achivement.text = "ACHIEVEMENT " + point;

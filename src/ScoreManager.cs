@@ -312,7 +312,7 @@ public class ScoreManager : MonoBehaviour {
 		// Kills are read for the reward before this reset, so AddReward must run after the amount
 		// is computed.
 		PhotonNetwork.player.SetScore(0, "kills");
-		PhotonNetwork.player.SetScore(0, "deaths");
+		PhotonNetwork.player.SetScore(0, "death");
 		int currentSupply = EncryptedPlayerPrefs.GetInt("warSupply");
 		EncryptedPlayerPrefs.SetInt("warSupply", currentSupply + reward);
 	}
