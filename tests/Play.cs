@@ -26,7 +26,8 @@ static class Play
         Host.Start();
         Run("wait 0.2", "click Menu act_EUServer", "wait 0.1", "type if_playerName " + playerName, "click Menu act_OnlineBattle", "wait 0.2");
         Assert.Equal(2, Engine.sceneIndex);
-        // The score HUD's window is static: let any earlier one close.
+        // The score HUD is static: as in a new process, nothing is pending and its window is closed.
+        ScoreHudManager.tmp_warSupplyPoint = ScoreHudManager.warsupplyPoint = 0;
         Run("wait 4.1");
     }
 

@@ -132,7 +132,7 @@ namespace UnityEngine
             bool received = false;
             foreach (MonoBehaviour mb in components.OfType<MonoBehaviour>().ToList())
             {
-                MethodInfo m = Engine.FindMethod(mb.GetType(), methodName, value == null ? -1 : 1);
+                MethodInfo m = Engine.FindMethod(mb.GetType(), methodName, -1);
                 if (m == null) continue;
                 received = true;
                 Engine.Call(mb, m, m.GetParameters().Length == 0 ? null : new[] { value });
