@@ -10,7 +10,7 @@ using UnityEngine;
 
 public enum CloudRegionCode { eu, us, asia }
 
-public enum PhotonTargets { All, Others, MasterClient, AllBuffered, OthersBuffered }
+public enum PhotonTargets { All, AllBuffered }
 
 public class RoomOptions
 {

@@ -60,8 +60,6 @@ public class PhotonPlayer
             else CustomProperties[pair.Key] = pair.Value;
         }
     }
-
-    public override string ToString() { return "#" + ID + " '" + NickName + "'"; }
 }
 
 public class PhotonStream
@@ -137,8 +135,7 @@ public class PhotonView : Photon.MonoBehaviour
 
     public void RPC(string methodName, PhotonTargets target, params object[] parameters)
     {
-        if (target == PhotonTargets.All || target == PhotonTargets.AllBuffered || (target == PhotonTargets.MasterClient && PhotonNetwork.isMasterClient))
-            Execute(methodName, parameters ?? new object[0]);
+        Execute(methodName, parameters ?? new object[0]);
     }
 
     public void RPC(string methodName, PhotonPlayer targetPlayer, params object[] parameters)

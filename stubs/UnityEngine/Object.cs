@@ -113,18 +113,6 @@ namespace UnityEngine
             return default(T);
         }
 
-        public T GetComponentInChildren<T>()
-        {
-            T c = GetComponent<T>();
-            if (c != null) return c;
-            foreach (Transform child in transform.children)
-            {
-                c = child.gameObject.GetComponentInChildren<T>();
-                if (c != null) return c;
-            }
-            return default(T);
-        }
-
         public void SendMessage(string methodName) { SendMessage(methodName, null); }
 
         public void SendMessage(string methodName, object value)
@@ -161,8 +149,6 @@ namespace UnityEngine
 
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
         public T GetComponentInParent<T>() { return gameObject.GetComponentInParent<T>(); }
-        public T GetComponentInChildren<T>() { return gameObject.GetComponentInChildren<T>(); }
-        public void SendMessage(string methodName, object value = null) { gameObject.SendMessage(methodName, value); }
     }
 
     public class Behaviour : Component
@@ -189,11 +175,7 @@ namespace UnityEngine
             return Engine.StartCoroutine(this, methodName, (IEnumerator)m.Invoke(this, args));
         }
 
-        public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, null, routine); }
-
         public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, methodName); }
-
-        public void StopAllCoroutines() { Engine.StopCoroutines(this, null); }
     }
 
     /// <summary>Instantiate: clones a GameObject tree with its components; serialized references

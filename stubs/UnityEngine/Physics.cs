@@ -27,9 +27,8 @@ namespace UnityEngine
     {
         public bool isKinematic;
         public bool useGravity = true;
-        public Vector3 velocity;
 
-        public void AddForce(Vector3 force) { velocity += force; }
+        public void AddForce(Vector3 force) { }
     }
 
     public struct RaycastHit
@@ -37,14 +36,11 @@ namespace UnityEngine
         public Vector3 point;
         public float distance;
         public Collider collider;
-        public Transform transform { get { return collider.transform; } }
     }
 
     public class Collision
     {
         public Collider collider;
-        public GameObject gameObject { get { return collider.gameObject; } }
-        public Transform transform { get { return collider.transform; } }
     }
 
     public static class Physics

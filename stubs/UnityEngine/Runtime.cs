@@ -9,7 +9,6 @@ namespace UnityEngine
     {
         public static float timeScale = 1f;
         public static float deltaTime { get { return Engine.FrameTime * timeScale; } }
-        public static float time { get { return (float)Engine.time; } }
     }
 
     public enum KeyCode { None, Alpha1, Alpha2, F, H, Y, Mouse1 }

@@ -1,11 +1,10 @@
 // Stand-in for UnityEngine.Transform and RectTransform: the hierarchy, local and world pose.
 // Scale is kept but, unlike Unity, does not change the world position of children.
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal readonly List<Transform> children = new List<Transform>();
         Transform _parent;
@@ -39,10 +38,6 @@ namespace UnityEngine
             _parent.children.Remove(this);
             _parent.children.Insert(Mathf.Clamp(index, 0, _parent.children.Count), this);
         }
-
-        public int GetSiblingIndex() { return _parent == null ? 0 : _parent.children.IndexOf(this); }
-
-        public IEnumerator GetEnumerator() { return new List<Transform>(children).GetEnumerator(); }
 
         public Vector3 position
         {
