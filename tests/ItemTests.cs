@@ -26,6 +26,9 @@ public class ItemTests
         Assert.Equal(105, alice.currentHealth);
         Assert.True(inv.img_hitCrosshair.enabled);
         Assert.NotNull(Host.Find("explosion(Clone)"));
+        Play.Run("click Alice act_AntiTankGrenade", "wait 3.5");
+        Assert.Equal(2, inv.consumables[3].count);
+        Assert.True(bob.isDead);
 
         // A bandage heals 30 after 3 s, up to full health.
         alice.pv.RPC("TakeDamage", PhotonTargets.All, 50, bob.pv.viewID, false);

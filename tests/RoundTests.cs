@@ -11,7 +11,7 @@ public class RoundTests
         Play.ToBattle("Alice");
         Assert.Equal("2000", ScoreHudManager.txt_MenuWarsupply.text);
         PlayerHealth alice = Battle.Deploy("act_DeployAssault");
-        PlayerHealth[] enemies = new[] { "Bob", "Carl", "Dave", "Ed" }
+        PlayerHealth[] enemies = new[] { "Bob", "Carl", "Dave", "Ed", "Fay" }
             .Select((name, i) => Battle.Remote(name, "Blue Force", new Vector3(0, 0, i * 10))).ToArray();
         int view = alice.pv.viewID;
 
@@ -32,21 +32,23 @@ public class RoundTests
         Battle.HitBox(enemies[3], "chest").TakeDamageFromSoldier(200, view, false);
         Assert.Equal(("QUADRUPLE KILL +40", "ALICE  +33"), (ScoreHudManager.txt_quadrupleKill.text, ScoreHudManager.txt_killedPlayer.text));
         Assert.Equal(ScoreHudManager.ic_skull, ScoreHudManager.icons[3].GetComponent<Image>().sprite);
-        Assert.Equal(1, EncryptedPlayerPrefs.GetInt("achievement_EyeForAnEye"));
+        Battle.HitBox(enemies[4], "chest").TakeDamageFromSoldier(200, view, false);
+        Assert.Equal("OVERKILL +50", ScoreHudManager.txt_overKill.text);
+        Assert.Equal(2, EncryptedPlayerPrefs.GetInt("achievement_EyeForAnEye"));
 
-        // The HUD fades after 3 s; at 4 s the 493 points are banked as war supply and experience.
+        // The HUD fades after 3 s; at 4 s the 576 points are banked as war supply and experience.
         Play.Run("wait 3.5");
         Assert.True(ScoreHudManager.txt_killedPlayer.color.a < 1f);
         Assert.True(ScoreHudManager.hudScreen.activeSelf);
         Play.Run("wait 0.6");
         Assert.False(ScoreHudManager.hudScreen.activeSelf);
-        Assert.Equal(2493, EncryptedPlayerPrefs.GetInt("warSupply"));
-        Assert.Equal("2493", ScoreHudManager.txt_MenuWarsupply.text);
+        Assert.Equal(2576, EncryptedPlayerPrefs.GetInt("warSupply"));
+        Assert.Equal("2576", ScoreHudManager.txt_MenuWarsupply.text);
         LevelingManager lm = Play.Get<LevelingManager>("World");
-        Assert.Equal((5, 85), (EncryptedPlayerPrefs.GetInt("level"), lm.currentExperience));
+        Assert.Equal((6, 66), (EncryptedPlayerPrefs.GetInt("level"), lm.currentExperience));
         Assert.True(lm.levelScreen.activeSelf);
-        Assert.Equal(("5", "rank Corporal"), (lm.txt_fx_level.text, lm.img_fx_rank.sprite.name));
-        Assert.Equal(5, PhotonNetwork.player.GetScore("level"));
+        Assert.Equal(("6", "rank Corporal"), (lm.txt_fx_level.text, lm.img_fx_rank.sprite.name));
+        Assert.Equal(6, PhotonNetwork.player.GetScore("level"));
         Play.Run("wait 3.2");
         Assert.False(lm.levelScreen.activeSelf);
         Play.NoErrors();

@@ -27,11 +27,14 @@ public class SoldierTests
         Assert.False(ScoreManager.deploymentMainScreen.activeSelf);
         Assert.Equal(ph.playerCam.transform, WorldManager.currentCamera);
 
-        // After death the deployment screen shows again and a second soldier deploys.
+        // After death the deployment screen shows again; a medic with no saved level has the base stats.
         Play.Run("wait 5", "click World act_Suicide", "wait 1.3");
         Assert.False(ph);
         Assert.True(ScoreManager.deploymentScreen.activeInHierarchy);
-        Assert.Equal(95, Battle.Deploy("act_DeploySniper").health);
+        EncryptedPlayerPrefs.DeleteKey("medicLevel");
+        ph = Battle.Deploy("act_DeployMedic");
+        Assert.Equal(100, ph.health);
+        Assert.True(ph.GetComponent<PlayerInventory>().btn_Medipack.activeSelf);
         Play.NoErrors();
     }
 
