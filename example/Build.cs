@@ -41,7 +41,7 @@ static class Build
 
     static void FillFields(object target, GameObject owner, string prefix)
     {
-        foreach (FieldInfo f in Fields(target.GetType()))
+        foreach (FieldInfo f in Engine.SerializedFields(target.GetType()))
         {
             if (f.GetValue(target) != null && !f.FieldType.IsValueType) continue;
             Type t = f.FieldType;
@@ -60,14 +60,6 @@ static class Build
                 f.SetValue(target, inner);
             }
         }
-    }
-
-    static System.Collections.Generic.IEnumerable<FieldInfo> Fields(Type type)
-    {
-        for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
-            foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                if (!f.IsNotSerialized && !f.IsInitOnly && (f.IsPublic || f.IsDefined(typeof(SerializeField))))
-                    yield return f;
     }
 
     static Component Parent(GameObject owner, Type t)
@@ -92,11 +84,6 @@ static class Build
     }
 
     /// <summary>Puts placeholders under the screen they belong to.</summary>
-    public static void Nest(Component parent, params Component[] children)
-    {
-        foreach (Component c in children) c.transform.SetParent(parent.transform, false);
-    }
-
     public static void Nest(GameObject parent, params UnityEngine.Object[] children)
     {
         foreach (UnityEngine.Object o in children)

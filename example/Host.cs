@@ -51,7 +51,7 @@ public static class Host
                 return "";
             case "key":
                 KeyCode key;
-                if (words.Length < 2 || !Enum.TryParse(words[1], out key)) return "keys: " + string.Join(", ", Enum.GetNames(typeof(KeyCode)).Skip(1));
+                if (words.Length < 2 || !Enum.TryParse(words[1], out key)) return "keys: " + string.Join(", ", Enum.GetNames(typeof(KeyCode)));
                 Engine.PressKey(key);
                 Engine.Frame();
                 return "";

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using CoverShooter;
 using UnityEngine;
 using UnityEngine.UI;
@@ -228,10 +229,6 @@ static class Prefabs
     /// <summary>Puts the placeholders of the given fields under a screen.</summary>
     public static void NestFields(GameObject screen, object component, params string[] fields)
     {
-        foreach (string field in fields)
-        {
-            object value = MenuScene.Get<object>(component, field);
-            (value is GameObject go ? go.transform : ((Component)value).transform).SetParent(screen.transform, false);
-        }
+        Nest(screen, fields.Select(field => MenuScene.Get<UnityEngine.Object>(component, field)).ToArray());
     }
 }

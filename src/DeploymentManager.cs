@@ -44,13 +44,40 @@ public class DeploymentManager : MonoBehaviour
         ScoreManager.deploymentScreen.SetActive(true);
     }
 
-    public void act_DeployAssault() { DeploySoldier(SetupSoldierStats.SoldierType.assault); }
-    public void act_DeployMedic() { DeploySoldier(SetupSoldierStats.SoldierType.medic); }
-    public void act_DeployHeavy() { DeploySoldier(SetupSoldierStats.SoldierType.heavy); }
-    public void act_DeploySniper() { DeploySoldier(SetupSoldierStats.SoldierType.sniper); }
-    public void act_DeployFighter() { DeployPlane(SetupPlaneStats.PlaneType.fighter); }
-    public void act_DeployFighterBomber() { DeployPlane(SetupPlaneStats.PlaneType.fighterbomber); }
-    public void act_DeployBomber() { DeployPlane(SetupPlaneStats.PlaneType.bomber); }
+    public void act_DeployAssault()
+    {
+        DeploySoldier(SetupSoldierStats.SoldierType.assault);
+    }
+
+    public void act_DeployMedic()
+    {
+        DeploySoldier(SetupSoldierStats.SoldierType.medic);
+    }
+
+    public void act_DeployHeavy()
+    {
+        DeploySoldier(SetupSoldierStats.SoldierType.heavy);
+    }
+
+    public void act_DeploySniper()
+    {
+        DeploySoldier(SetupSoldierStats.SoldierType.sniper);
+    }
+
+    public void act_DeployFighter()
+    {
+        DeployPlane(SetupPlaneStats.PlaneType.fighter);
+    }
+
+    public void act_DeployFighterBomber()
+    {
+        DeployPlane(SetupPlaneStats.PlaneType.fighterbomber);
+    }
+
+    public void act_DeployBomber()
+    {
+        DeployPlane(SetupPlaneStats.PlaneType.bomber);
+    }
 
     public void act_Suicide()
     {

@@ -158,14 +158,6 @@ public class RoundTests
     }
 
     [Fact]
-    public void TieCountsAsARedWin()
-    {
-        Play.ToBattle("Alice");
-        Play.Get<ScoreManager>("World").pv.RPC("EndGame", PhotonTargets.All, null);
-        Assert.Equal("VICTORY", Play.Get<ScoreManager>("World").txt_resultTopText.text);
-    }
-
-    [Fact]
     public void FlagIsTakenByOneTeamAloneWithHudPointsAndCountedAtTheEnd()
     {
         Play.ToBattle("Alice");

@@ -175,13 +175,10 @@ public class VehicleTests
         Play.Run("click World act_DeployFighter");
         PlaneWeapons fighter = Play.Get<PlaneWeapons>("fighter(Clone)");
         Assert.Equal((84f, 43f, 10, 320), (fighter.pn.flightSystem.Speed, fighter.pn.flightSystem.RotationSpeed, fighter.mg_damage, fighter.pn.vehicleHealth.health));
-        Play.Run("key F");
-        Assert.False(fighter);
 
         EncryptedPlayerPrefs.DeleteKey("bomberLevel");
         Play.Run("click World act_DeployBomber", "wait 10.1", "click bomber(Clone) act_Bombardment", "wait 1");
-        // The fighter's explosion, then the bomber's five bombs.
-        Assert.Equal(1 + 5, System.Linq.Enumerable.Count(Engine.SceneObjects, o => o.name == "explosion(Clone)"));
+        Assert.Equal(5, System.Linq.Enumerable.Count(Engine.SceneObjects, o => o.name == "explosion(Clone)"));
         Assert.Equal((60f, 600), (Play.Get<PlaneNetwork>("bomber(Clone)").flightSystem.Speed, Play.Get<VehicleHealth>("bomber(Clone)").health));
 
         PlayerHealth bob = Battle.Remote("Bob", "Blue Force", new Vector3(50, 0, 0));

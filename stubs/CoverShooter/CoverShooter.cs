@@ -16,12 +16,10 @@ namespace CoverShooter
         public bool IsAlive = true;
         public float Speed = 1f;
         public float MoveMultiplier = 1f;
-        public Vector3 BodyTarget;
-        public Vector3 AimTarget;
 
         public void InputPossibleImmediateTurn() { }
-        public void SetBodyTarget(Vector3 value) { BodyTarget = value; }
-        public void SetAimTarget(Vector3 value) { AimTarget = value; }
+        public void SetBodyTarget(Vector3 value) { }
+        public void SetAimTarget(Vector3 value) { }
     }
 
     public struct WeaponDescription

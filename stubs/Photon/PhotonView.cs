@@ -32,11 +32,7 @@ namespace Photon
 [AttributeUsage(AttributeTargets.Method)]
 public class PunRPC : Attribute { }
 
-public struct PhotonMessageInfo
-{
-    public PhotonPlayer sender;
-    public PhotonView photonView;
-}
+public struct PhotonMessageInfo { }
 
 public class PhotonPlayer
 {
@@ -125,7 +121,7 @@ public class PhotonView : Photon.MonoBehaviour
         foreach (Component c in ObservedComponents)
         {
             MethodInfo m = Engine.FindMethod(c.GetType(), "OnPhotonSerializeView", 2);
-            if (m != null) Engine.Call(c, m, new object[] { stream, new PhotonMessageInfo { sender = owner, photonView = this } });
+            if (m != null) Engine.Call(c, m, new object[] { stream, new PhotonMessageInfo() });
         }
     }
 
@@ -149,36 +145,29 @@ public class PhotonView : Photon.MonoBehaviour
         bool found = false;
         foreach (UnityEngine.MonoBehaviour mb in gameObject.components.OfType<UnityEngine.MonoBehaviour>().ToList())
         {
-            object[] call = args;
-            MethodInfo m = RpcMethod(mb.GetType(), methodName, ref call);
+            MethodInfo m = RpcMethod(mb.GetType(), methodName, args);
             if (m == null) continue;
             found = true;
-            Engine.Call(mb, m, call);
+            Engine.Call(mb, m, args);
         }
         if (found) return;
         Debug.LogError("PhotonView with ID " + viewID + " has no method \"" + methodName + "\" that takes " + args.Length + " argument(s): "
             + string.Join(", ", args.Select(a => a == null ? "null" : a.GetType().Name)));
     }
 
-    /// <summary>The [PunRPC] method of that name whose parameters fit the arguments; a trailing
-    /// PhotonMessageInfo parameter is filled in.</summary>
-    MethodInfo RpcMethod(Type type, string methodName, ref object[] args)
+    /// <summary>The [PunRPC] method of that name whose parameters fit the arguments.</summary>
+    static MethodInfo RpcMethod(Type type, string methodName, object[] args)
     {
         for (Type t = type; t != null; t = t.BaseType)
             foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
             {
                 if (m.Name != methodName || !m.IsDefined(typeof(PunRPC))) continue;
                 ParameterInfo[] ps = m.GetParameters();
-                object[] call = ps.Length == args.Length + 1 && ps[ps.Length - 1].ParameterType == typeof(PhotonMessageInfo)
-                    ? args.Append(new PhotonMessageInfo { sender = PhotonNetwork.player, photonView = this }).ToArray()
-                    : args;
-                if (ps.Length != call.Length) continue;
+                if (ps.Length != args.Length) continue;
                 bool fits = true;
                 for (int i = 0; i < ps.Length; i++)
-                    fits &= call[i] == null ? !ps[i].ParameterType.IsValueType : ps[i].ParameterType.IsInstanceOfType(call[i]);
-                if (!fits) continue;
-                args = call;
-                return m;
+                    fits &= args[i] == null ? !ps[i].ParameterType.IsValueType : ps[i].ParameterType.IsInstanceOfType(args[i]);
+                if (fits) return m;
             }
         return null;
     }

@@ -37,6 +37,15 @@ namespace UnityEngine
 
         public static IEnumerable<GameObject> SceneObjects { get { return objects.ToList(); } }
 
+        /// <summary>The fields Unity's serializer keeps: public ones and [SerializeField] privates.</summary>
+        public static IEnumerable<FieldInfo> SerializedFields(Type type)
+        {
+            for (Type t = type; t != null && t != typeof(Object) && t != typeof(object); t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (!f.IsNotSerialized && !f.IsInitOnly && (f.IsPublic || f.IsDefined(typeof(SerializeField))))
+                        yield return f;
+        }
+
         /// <summary>Destroys the current scene's objects, builds scene i, then wakes what is active.</summary>
         public static void LoadScene(int index)
         {
@@ -167,7 +176,6 @@ namespace UnityEngine
             public MonoBehaviour owner;
             public string name;
             public IEnumerator body;
-            public Coroutine handle;
             public int afterFrame;
             public double until;
         }
@@ -179,10 +187,10 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
                 return null;
             }
-            Routine r = new Routine { owner = owner, name = name, body = body, handle = new Coroutine() };
+            Routine r = new Routine { owner = owner, name = name, body = body };
             routines.Add(r);
             Resume(r);
-            return r.handle;
+            return new Coroutine();
         }
 
         internal static void StopCoroutines(MonoBehaviour owner, string name)

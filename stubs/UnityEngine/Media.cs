@@ -10,15 +10,10 @@ namespace UnityEngine
     {
         public float volume = 1f;
         public float pitch = 1f;
-        /// <summary>The clip of the last PlayOneShot, and how many were played.</summary>
+        /// <summary>The clip of the last PlayOneShot.</summary>
         public AudioClip lastPlayed;
-        public int playCount;
 
-        public void PlayOneShot(AudioClip clip)
-        {
-            lastPlayed = clip;
-            playCount++;
-        }
+        public void PlayOneShot(AudioClip clip) { lastPlayed = clip; }
     }
 
     public class ParticleSystem : Component

@@ -27,28 +27,21 @@ namespace UnityEngine
 
         public static bool operator !=(Object a, Object b) { return !(a == b); }
 
-        public override string ToString() { return name; }
-
+        /// <summary>The scripts instantiate GameObjects only.</summary>
         public static T Instantiate<T>(T original) where T : Object
         {
-            return Clone.Of(original, null, null);
+            return (T)(Object)Clone.Tree((GameObject)(Object)original, null, null);
         }
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
-            return Clone.Of(original, position, rotation);
+            return (T)(Object)Clone.Tree((GameObject)(Object)original, position, rotation);
         }
 
+        /// <summary>The scripts destroy GameObjects only.</summary>
         public static void Destroy(Object obj)
         {
-            if (IsNull(obj)) return;
-            if (obj is GameObject go) go.DestroyTree();
-            else if (obj is Component c && !(c is Transform))
-            {
-                c.destroyed = true;
-                c.gameObject.components.Remove(c);
-            }
-            else obj.destroyed = true;
+            if (!IsNull(obj)) ((GameObject)obj).DestroyTree();
         }
     }
 
@@ -60,8 +53,6 @@ namespace UnityEngine
         public string tag = "Untagged";
 
         public Transform transform { get; private set; }
-
-        public GameObject() : this("New Game Object") { }
 
         public GameObject(string name, params Type[] types)
         {
@@ -182,21 +173,7 @@ namespace UnityEngine
     /// inside the original point into the clone, as Unity's serializer does.</summary>
     static class Clone
     {
-        public static T Of<T>(T original, Vector3? position, Quaternion? rotation) where T : Object
-        {
-            if (original is GameObject go) return (T)(Object)Tree(go, position, rotation);
-            if (original is Component c)
-            {
-                GameObject copy = Tree(c.gameObject, position, rotation);
-                return (T)(Object)copy.components[c.gameObject.components.IndexOf(c)];
-            }
-            Object o = (Object)Activator.CreateInstance(original.GetType(), true);
-            CopyFields(original, o, new Dictionary<Object, Object>());
-            o.name = original.name + "(Clone)";
-            return (T)o;
-        }
-
-        static GameObject Tree(GameObject original, Vector3? position, Quaternion? rotation)
+        public static GameObject Tree(GameObject original, Vector3? position, Quaternion? rotation)
         {
             var map = new Dictionary<Object, Object>();
             GameObject root = Copy(original, null, map);
@@ -232,17 +209,9 @@ namespace UnityEngine
             return dst;
         }
 
-        internal static IEnumerable<FieldInfo> SerializedFields(Type type)
-        {
-            for (Type t = type; t != null && t != typeof(Object) && t != typeof(object); t = t.BaseType)
-                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (!f.IsNotSerialized && !f.IsInitOnly && (f.IsPublic || f.IsDefined(typeof(SerializeField))))
-                        yield return f;
-        }
-
         static void CopyFields(object src, object dst, Dictionary<Object, Object> map)
         {
-            foreach (FieldInfo f in SerializedFields(src.GetType())) f.SetValue(dst, Value(f.GetValue(src), map));
+            foreach (FieldInfo f in Engine.SerializedFields(src.GetType())) f.SetValue(dst, Value(f.GetValue(src), map));
         }
 
         static object Value(object v, Dictionary<Object, Object> map)

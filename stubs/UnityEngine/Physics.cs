@@ -34,7 +34,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Vector3 point;
-        public float distance;
         public Collider collider;
     }
 
@@ -78,7 +77,7 @@ namespace UnityEngine
                 if (t <= maxDistance && t < best)
                 {
                     best = t;
-                    hitInfo = new RaycastHit { point = origin + dir * t, distance = t, collider = c };
+                    hitInfo = new RaycastHit { point = origin + dir * t, collider = c };
                 }
             }
             return hitInfo.collider != null;

@@ -11,7 +11,7 @@ namespace UnityEngine
         public static float deltaTime { get { return Engine.FrameTime * timeScale; } }
     }
 
-    public enum KeyCode { None, Alpha1, Alpha2, F, H, Y, Mouse1 }
+    public enum KeyCode { Alpha1, Alpha2, F, H, Y, Mouse1 }
 
     public static class Input
     {
