@@ -46,8 +46,9 @@ static class MenuScene
         Place(mi, "camPos_Ammunition", new Vector3(25, 1, -5));
         Place(mi, "myCamera", new Vector3(0, 1, -10));
 
-        // The screens, as they are laid out and shown at the start.
-        global::Build.Nest(mm.mainScreen, mm.if_playerName, mm.btn_OnlineBattle, mm.btn_Connect, lm.txt_MenuRank, lm.img_MenuRank, lm.txt_MenuLevel, um.txt_warsupply);
+        // The screens, as they are laid out and shown at the start. The war supply stays on the
+        // Armory object, so the main screen and the armory both show it.
+        global::Build.Nest(mm.mainScreen, mm.if_playerName, mm.btn_OnlineBattle, mm.btn_Connect, lm.txt_MenuRank, lm.img_MenuRank, lm.txt_MenuLevel);
         global::Build.Nest(lm.levelScreen, lm.img_fx_rank, lm.txt_fx_level);
         global::Build.Nest(mm.euServerScreen, mm.txt_euPing, mm.txt_euPlayers);
         global::Build.Nest(mm.usServerScreen, mm.txt_usPing, mm.txt_usPlayers);
@@ -68,7 +69,7 @@ static class MenuScene
             global::Build.Nest(views, Get<Transform>(mi, view));
         }
         Hide(mm.connectingBG, mm.gettinServerListScreen, mm.serverScreen, mm.mainScreen, mm.loadingScreen, mm.euServerScreen, mm.usServerScreen, mm.asServerScreen,
-            mm.btn_Connect, mm.btn_OnlineBattle, armoryScreen, lm.levelScreen, usm.soldierStatsScreen, usm.tankStatsScreen, usm.planeStatsScreen, views);
+            mm.btn_Connect, mm.btn_OnlineBattle, armoryScreen, lm.levelScreen, usm.soldierStatsScreen, usm.tankStatsScreen, usm.planeStatsScreen, usm.btn_Upgrade, usm.nextCostParent, views);
         Hide(tabs.ToArray());
 
         // The units, in the order act_SelectUnit takes them.

@@ -145,7 +145,7 @@ static class Prefabs
         pvm.soldierUI = soldierUI;
         ph.myHealthUI = Obj("myHealthUI", soldierUI.transform);
         ph.worldHealthUI = Obj("worldHealthUI", t);
-        pvm.controls = new List<Behaviour> { root.GetComponent<CharacterMotor>(), root.GetComponent<ThirdPersonController>(), root.GetComponent<ThirdPersonInput>(), pw, root.GetComponent<ConquestSoldier>() };
+        pvm.controls = new List<Behaviour> { root.GetComponent<CharacterMotor>(), root.GetComponent<ThirdPersonController>(), root.GetComponent<ThirdPersonInput>(), pw, root.GetComponent<ConquestSoldier>(), root.GetComponent<PlayerTriggerManager>() };
         inv.anim = root.GetComponent<Animator>();
         inv.prefab_Grenade = grenade;
         inv.prefab_AntiTankGrenade = antiTankGrenade;

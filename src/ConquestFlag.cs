@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -33,8 +32,21 @@ public class ConquestFlag : MonoBehaviour
     void Update()
     {
         // A soldier that was destroyed inside never sends its exit.
-        soldiers.RemoveAll(s => !s);
-        List<string> teams = soldiers.Where(s => s.enabled && s.teamName != string.Empty).Select(s => s.teamName).Distinct().ToList();
+        for (int i = soldiers.Count - 1; i >= 0; i--)
+        {
+            if (!soldiers[i])
+            {
+                soldiers.RemoveAt(i);
+            }
+        }
+        List<string> teams = new List<string>();
+        foreach (ConquestSoldier soldier in soldiers)
+        {
+            if (soldier.enabled && soldier.teamName != string.Empty && !teams.Contains(soldier.teamName))
+            {
+                teams.Add(soldier.teamName);
+            }
+        }
         if (teams.Count != 1 || teams[0] == ownerTeam)
         {
             capturingTeam = null;
@@ -68,9 +80,13 @@ public class ConquestFlag : MonoBehaviour
                 sm.pv.RPC("CaptureFlagBlue", PhotonTargets.All, sm.blueCaptureFlagScore + 1);
             }
         }
-        if (soldiers.Any(s => s.enabled && s.teamName == ownerTeam && s.GetComponent<PhotonView>().isMine))
+        foreach (ConquestSoldier soldier in soldiers)
         {
-            ScoreHudManager.HudResult("capture", "flag", name, capturePoints, false, false);
+            if (soldier.enabled && soldier.teamName == ownerTeam && soldier.GetComponent<PhotonView>().isMine)
+            {
+                ScoreHudManager.HudResult("capture", "flag", name, capturePoints, false, false);
+                break;
+            }
         }
     }
 }

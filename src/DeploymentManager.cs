@@ -42,6 +42,7 @@ public class DeploymentManager : MonoBehaviour
     {
         ScoreManager.deploymentMainScreen.SetActive(true);
         ScoreManager.deploymentScreen.SetActive(true);
+        WorldManager.btn_suicide.SetActive(false);
     }
 
     public void act_DeployAssault()
@@ -81,7 +82,10 @@ public class DeploymentManager : MonoBehaviour
 
     public void act_Suicide()
     {
-        mySoldier.pv.RPC("Suicide", PhotonTargets.All);
+        if (mySoldier && !mySoldier.isDead)
+        {
+            mySoldier.pv.RPC("Suicide", PhotonTargets.All);
+        }
     }
 
     GameObject DeploySoldier(SetupSoldierStats.SoldierType soldierType)

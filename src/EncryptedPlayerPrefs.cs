@@ -14,13 +14,19 @@ public static class EncryptedPlayerPrefs
 
     static string StoredKey(string key)
     {
-        byte[] hash = SHA256.HashData(Encoding.UTF8.GetBytes(keys[0] + key + keys[1]));
-        return Convert.ToHexString(hash);
+        using (SHA256 sha = SHA256.Create())
+        {
+            byte[] hash = sha.ComputeHash(Encoding.UTF8.GetBytes(keys[0] + key + keys[1]));
+            return BitConverter.ToString(hash).Replace("-", string.Empty);
+        }
     }
 
     static byte[] Secret()
     {
-        return SHA256.HashData(Encoding.UTF8.GetBytes(string.Join("|", keys)));
+        using (SHA256 sha = SHA256.Create())
+        {
+            return sha.ComputeHash(Encoding.UTF8.GetBytes(string.Join("|", keys)));
+        }
     }
 
     public static bool HasKey(string key)
@@ -39,7 +45,11 @@ public static class EncryptedPlayerPrefs
         {
             aes.Key = Secret();
             byte[] plain = Encoding.UTF8.GetBytes(value);
-            byte[] cipher = aes.EncryptCbc(plain, aes.IV);
+            byte[] cipher;
+            using (ICryptoTransform encryptor = aes.CreateEncryptor())
+            {
+                cipher = encryptor.TransformFinalBlock(plain, 0, plain.Length);
+            }
             byte[] stored = new byte[aes.IV.Length + cipher.Length];
             aes.IV.CopyTo(stored, 0);
             cipher.CopyTo(stored, aes.IV.Length);
@@ -58,7 +68,13 @@ public static class EncryptedPlayerPrefs
         using (Aes aes = Aes.Create())
         {
             aes.Key = Secret();
-            return Encoding.UTF8.GetString(aes.DecryptCbc(data[16..], data[..16]));
+            byte[] iv = new byte[16];
+            Array.Copy(data, iv, 16);
+            aes.IV = iv;
+            using (ICryptoTransform decryptor = aes.CreateDecryptor())
+            {
+                return Encoding.UTF8.GetString(decryptor.TransformFinalBlock(data, 16, data.Length - 16));
+            }
         }
     }
 

@@ -53,10 +53,10 @@ public class LevelingManager : MonoBehaviour {
 
 		int nextLevel = 0;
 		// Spends experience one level's cost at a time and carries the remainder over, so one
-		// large award can raise several levels. The cost is read from the current level on every
-		// pass, so a needExpForNext of zero or less never ends the loop.
-		while (currentExperience >= currentLevel.needExpForNext) {
-			currentExperience -= currentLevel.needExpForNext;
+		// large award can raise several levels. Each pass spends the cost of the level it leaves,
+		// so a needExpForNext of zero or less never ends the loop.
+		while (currentExperience >= levels [currentLevel.level + nextLevel].needExpForNext) {
+			currentExperience -= levels [currentLevel.level + nextLevel].needExpForNext;
 			nextLevel++;
 		}
 		if (nextLevel > 0) {

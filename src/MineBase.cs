@@ -85,13 +85,13 @@ public class MineBase : MonoBehaviour {
 
 			foreach(Collider col in cols) {
 				if (col.tag == "BombHitbox") {
-					// For soldier hitboxes the result is inverted; only the last collider checked
-					// decides whether the hit marker shows.
-					checkDamageDone = !col.GetComponent<SoldierHitBox>().TakeDamageFromSoldier(damage, soldierViewID, true);
+					// For soldier hitboxes the result is inverted; any collider that takes damage
+					// shows the hit marker.
+					checkDamageDone |= !col.GetComponent<SoldierHitBox>().TakeDamageFromSoldier(damage, soldierViewID, true);
 				} else if (col.tag == "Tank") {
-					checkDamageDone = col.GetComponentInParent<VehicleHitBox>().TakeDamage(damage, soldierViewID);
+					checkDamageDone |= col.GetComponentInParent<VehicleHitBox>().TakeDamage(damage, soldierViewID);
 				} else if (col.tag == "Plane") {
-					checkDamageDone = col.GetComponentInParent<VehicleHitBox>().TakeDamage(damage, soldierViewID);
+					checkDamageDone |= col.GetComponentInParent<VehicleHitBox>().TakeDamage(damage, soldierViewID);
 				}
 			}
 

@@ -185,7 +185,7 @@ public class PlayerHealth : MonoBehaviour
                         tmpPoint = GameSettings.score_StandartSoldier;
                     }
 
-                    ScoreHudManager.HudResult("damage", "soldier", view.owner.NickName, tmpPoint, isHeadshot, true);
+                    ScoreHudManager.HudResult("damage", "soldier", pv.owner.NickName, tmpPoint, isHeadshot, true);
                     PhotonNetwork.player.AddScore( 1, "kills");
                     
                     
@@ -224,7 +224,7 @@ public class PlayerHealth : MonoBehaviour
             {
                 if (view.owner.ID == PhotonNetwork.player.ID)
                 {
-                    ScoreHudManager.HudResult("damage", "soldier", view.owner.NickName, amount, false, false);
+                    ScoreHudManager.HudResult("damage", "soldier", view.owner.NickName, amount, isHeadshot, false);
                 }
             }
             if (currentHealth < 30)

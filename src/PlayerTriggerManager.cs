@@ -103,9 +103,13 @@ public class PlayerTriggerManager : MonoBehaviour {
                 currentTouchingTimer = 0;
             }
         }
-        // The suicide button is only available after 5 seconds without damage. The active state is
+        // The suicide button is this player's own: other players' soldiers leave it alone. It is
+        // only available while alive and after 5 seconds without damage. The active state is
         // checked first to avoid calling SetActive every frame.
-        if (takeDamageTimer > 5) {
+        if (!playerHealth.pv.isMine) {
+            return;
+        }
+        if (takeDamageTimer > 5 && !playerHealth.isDead) {
             if(!WorldManager.btn_suicide.activeSelf){
                 WorldManager.btn_suicide.SetActive(true);
             }

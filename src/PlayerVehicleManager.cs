@@ -89,6 +89,7 @@ public class PlayerVehicleManager : MonoBehaviour
             control.enabled = false;
         }
         soldierUI.SetActive(false);
+        WorldManager.btn_suicide.SetActive(false);
         playerHealth.playerCam.SetActive(false);
         WorldManager.currentCamera = vehicleCamera.transform;
         vehicleHealth.pv.RPC("SetHealthBar", PhotonTargets.AllBuffered, myTeam);

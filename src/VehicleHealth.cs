@@ -266,7 +266,7 @@ public class VehicleHealth : MonoBehaviour
             print("myKills=" + PhotonNetwork.player.GetScore("kills"));
 
             WorldManager.worldTransform.GetComponent<PhotonView>().RPC("AddNotification", PhotonTargets.All, 1500, killerView.owner.NickName, vehicleTeam, pv.owner.NickName);
-            ScoreHudManager.HudResult("damage", ScoreHud_Name, killerView.owner.NickName, ScoreHud_ExplodePoint, false, true);
+            ScoreHudManager.HudResult("damage", ScoreHud_Name, pv.owner.NickName, ScoreHud_ExplodePoint, false, true);
             
             ScoreManager sm = WorldManager.worldTransform.GetComponent<ScoreManager>();
             if (vehicleTeam != "Red Force")

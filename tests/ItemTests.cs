@@ -143,8 +143,10 @@ public class ItemTests
         PlayerHealth bob = Battle.Remote("Bob", "Blue Force", alice.transform.position + new Vector3(0, 0, 6));
         PlayerHealth dave = Battle.Remote("Dave", "Blue Force", at + new Vector3(4, 0, 0));
         PlayerHealth ed = Battle.Remote("Ed", "Blue Force", at + new Vector3(7, 0, 0));
+        Battle.Remote("Fay", "Red Force", at + new Vector3(-2, 0, 0));
 
-        // Bob walks onto the mine while it arms: only the probe above goes off, after 2 s.
+        // Bob walks onto the mine while it arms: only the probe above goes off, after 2 s. The hit
+        // marker shows though Fay, a friend, is the last one in reach.
         Play.Run("wait 1", "click Alice act_Mine", "wait 0.5");
         GameObject mine = alice.GetComponent<PlayerInventory>().myMines[0];
         bob.transform.position = mine.transform.position;

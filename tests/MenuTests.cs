@@ -125,6 +125,10 @@ public class MenuTests
         Play.Run("click Menu act_Armory");
         Assert.True(((GameObject)Play.Field(mi, "armoryScreen")).activeSelf && !mi.GetComponent<MenuManager>().mainScreen.activeSelf);
         Assert.True(soldiers.activeSelf && !tanks.activeSelf);
+        // The balance shows; the upgrade and its cost wait for a unit to be chosen.
+        UpgradeStatsManager usm = Play.Get<UpgradeStatsManager>("Armory");
+        Assert.True(Play.Get<UpgradeManager>("Armory").txt_warsupply.gameObject.activeInHierarchy);
+        Assert.False(usm.btn_Upgrade.activeInHierarchy || usm.nextCostParent.activeInHierarchy);
 
         Play.Run("click Menu act_Tanks", "wait 0.5");
         Assert.True(tanks.activeSelf && !soldiers.activeSelf);

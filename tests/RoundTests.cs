@@ -30,13 +30,14 @@ public class RoundTests
         Assert.Equal("ACHIEVEMENT 200", ScoreHudManager.txt_achivement.text);
         Play.Run("wait 1");
         Battle.HitBox(enemies[3], "chest").TakeDamageFromSoldier(200, view, false);
-        Assert.Equal(("QUADRUPLE KILL +40", "ALICE  +33"), (ScoreHudManager.txt_quadrupleKill.text, ScoreHudManager.txt_killedPlayer.text));
+        Assert.Equal(("QUADRUPLE KILL +40", "ED  +33"), (ScoreHudManager.txt_quadrupleKill.text, ScoreHudManager.txt_killedPlayer.text));
         Assert.Equal(ScoreHudManager.ic_skull, ScoreHudManager.icons[3].GetComponent<Image>().sprite);
         Battle.HitBox(enemies[4], "chest").TakeDamageFromSoldier(200, view, false);
         Assert.Equal("OVERKILL +50", ScoreHudManager.txt_overKill.text);
         Assert.Equal(2, EncryptedPlayerPrefs.GetInt("achievement_EyeForAnEye"));
 
-        // The HUD fades after 3 s; at 4 s the 576 points are banked as war supply and experience.
+        // The HUD fades after 3 s; at 4 s the 576 points are banked as war supply and experience,
+        // which pays the costs of levels 1 to 4 (102, 108, 118, 132).
         Play.Run("wait 3.5");
         Assert.True(ScoreHudManager.txt_killedPlayer.color.a < 1f);
         Assert.True(ScoreHudManager.hudScreen.activeSelf);
@@ -45,10 +46,10 @@ public class RoundTests
         Assert.Equal(2576, EncryptedPlayerPrefs.GetInt("warSupply"));
         Assert.Equal("2576", ScoreHudManager.txt_MenuWarsupply.text);
         LevelingManager lm = Play.Get<LevelingManager>("World");
-        Assert.Equal((6, 66), (EncryptedPlayerPrefs.GetInt("level"), lm.currentExperience));
+        Assert.Equal((5, 116), (EncryptedPlayerPrefs.GetInt("level"), lm.currentExperience));
         Assert.True(lm.levelScreen.activeSelf);
-        Assert.Equal(("6", "rank Corporal"), (lm.txt_fx_level.text, lm.img_fx_rank.sprite.name));
-        Assert.Equal(6, PhotonNetwork.player.GetScore("level"));
+        Assert.Equal(("5", "rank Corporal"), (lm.txt_fx_level.text, lm.img_fx_rank.sprite.name));
+        Assert.Equal(5, PhotonNetwork.player.GetScore("level"));
         Play.Run("wait 3.2");
         Assert.False(lm.levelScreen.activeSelf);
         Play.NoErrors();

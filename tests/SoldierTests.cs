@@ -60,7 +60,7 @@ public class SoldierTests
         Assert.False(Battle.HitBox(bob, "head").TakeDamageFromSoldier(20, aliceView, false));
         Assert.Equal(40, bob.currentHealth);
         Assert.Equal(0.4f, bob.othersHealthBar.localScale.x, 3);
-        Assert.Equal("ENEMY HIT +20", ScoreHudManager.txt_enemyHit.text);
+        Assert.Equal(("ENEMY HIT +20", "HEADSHOT BONUS +10"), (ScoreHudManager.txt_enemyHit.text, ScoreHudManager.txt_headShotBonus.text));
         Assert.True(Battle.HitBox(alice, "legs").TakeDamageFromSoldier(20, bob.pv.viewID, false));
         Assert.Equal(105, alice.currentHealth);
 
@@ -91,22 +91,29 @@ public class SoldierTests
         Assert.Equal(1, EncryptedPlayerPrefs.GetInt("rating"));
         Assert.Equal(1, Play.Get<ScoreManager>("World").redPoint);
         Assert.Equal("Alice killed Bob", Play.Get<WorldManager>("World").txt_notification.text);
-        Assert.Equal("ALICE  +33", ScoreHudManager.txt_killedPlayer.text);
+        Assert.Equal("BOB  +33", ScoreHudManager.txt_killedPlayer.text);
         Assert.Single(ScoreHudManager.icons);
 
         PlayerHealth carl = Battle.Remote("Carl", "Blue Force", alice.transform.position + new Vector3(0, 0, 6));
         alice.pv.RPC("TakeDamage", PhotonTargets.All, 200, carl.pv.viewID, false);
         Assert.Equal(1, PhotonNetwork.player.GetScore("death"));
         Assert.Equal(0, EncryptedPlayerPrefs.GetInt("rating"));
-        Assert.Equal(1, carl.pv.owner.GetScore("kills") + 1);
+        Assert.Equal(0, carl.pv.owner.GetScore("kills"));
         Play.Run("wait 1.1");
         Assert.True(alice.deathCam.gameObject.activeSelf);
         Assert.Equal(carl.transform, alice.deathCam.target);
         Assert.Equal(alice.deathCam.transform, WorldManager.currentCamera);
         Assert.False(ScoreManager.deploymentScreen.activeInHierarchy);
-        Play.Run("wait 5.1");
+
+        // Dead, the soldier has no suicide button, and the handler does nothing then or after.
+        Play.Run("wait 4", "click World act_Suicide");
+        Assert.Equal(1, PhotonNetwork.player.GetScore("death"));
+        Assert.False(WorldManager.btn_suicide.activeSelf);
+        Play.Run("wait 1.1", "click World act_Suicide");
         Assert.False(alice);
         Assert.True(ScoreManager.deploymentScreen.activeInHierarchy);
+        Assert.False(WorldManager.btn_suicide.activeSelf);
+        Assert.Equal(1, PhotonNetwork.player.GetScore("death"));
         Play.NoErrors();
     }
 }

@@ -8,7 +8,7 @@ public class VehicleTests
     {
         Play.ToBattle("Alice");
         alice = Battle.Deploy("act_DeployAssault");
-        Play.Run("wait 2.1", "click Alice act_EnterVehicle");
+        Play.Run("wait 5.1", "click Alice act_EnterVehicle");
         return Play.Get<TankNetwork>("lightTank");
     }
 
@@ -24,6 +24,7 @@ public class VehicleTests
         Assert.True(tank.photonView.isMine && tank.mainGunPhotonView.ownerId == PhotonNetwork.player.ID);
         Assert.Equal(("Red Force", "rank Private", "613"), (tank.vehicleHealth.vehicleTeam, tank.rankImage.sprite.name, tank.vehicleHealth.txt_Health.text));
         Assert.True(tank.conquestSoldier.enabled);
+        Assert.False(WorldManager.btn_suicide.activeSelf);
 
         // Leaving is refused while a repair runs.
         Play.Run("key Y", "key H");
@@ -34,6 +35,8 @@ public class VehicleTests
         Assert.True(pvm.soldierUI.activeSelf && pvm.body.activeSelf && alice.playerCam.activeSelf);
         Assert.Equal(0, tank.photonView.ownerId);
         Assert.Equal("soldier", ScoreHudManager.myVehicle);
+        Play.Run("wait 0.1");
+        Assert.True(WorldManager.btn_suicide.activeSelf);
 
         // Back at the tank without a saved level: the base stats.
         EncryptedPlayerPrefs.DeleteKey("lightTankLevel");

@@ -1,6 +1,7 @@
 // Stand-in for the CoverShooter asset kit: its character, controller, camera, input, inventory and gun
 // components with the members this project calls. The kit's own moving, aiming and firing are not
-// rebuilt: each member keeps what it was last asked.
+// rebuilt: the fields keep what the scripts set, the controller keeps the weapon last equipped and
+// counts reloads, and the other calls do nothing.
 using UnityEngine;
 
 namespace CoverShooter

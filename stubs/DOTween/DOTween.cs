@@ -1,6 +1,6 @@
 // Stand-in for DOTween (DG.Tweening): a small working replacement. A tween moves a Text's or Image's
 // colour, alpha or fill from where it is to its end value over its duration as frames pass.
-// DOTweenAnimation, DOTween Pro's inspector-made tween, only keeps whether it is playing.
+// DOTweenAnimation, DOTween Pro's inspector-made tween, is a plain stand-in: its effects are not played.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -19,11 +19,9 @@ namespace DG.Tweening
 
     public class DOTweenAnimation : MonoBehaviour
     {
-        public bool isPlaying;
-
-        public void DOPlay() { isPlaying = true; }
-        public void DOPause() { isPlaying = false; }
-        public void DORestart() { isPlaying = true; }
+        public void DOPlay() { }
+        public void DOPause() { }
+        public void DORestart() { }
     }
 
     public static class DOTween

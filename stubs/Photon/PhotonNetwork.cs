@@ -79,7 +79,7 @@ public static class PhotonNetwork
     {
         if (connected || connecting)
         {
-            Debug.LogError("ConnectToRegion() failed. Can only connect while disconnected.");
+            Debug.LogError("ConnectToRegion: already connected or connecting");
             return false;
         }
         connecting = true;
@@ -159,7 +159,7 @@ public static class PhotonNetwork
         GameObject prefab = Resources.Load(prefabName) as GameObject;
         if (prefab == null)
         {
-            Debug.LogError("Failed to Instantiate prefab: " + prefabName);
+            Debug.LogError("No prefab named " + prefabName + " to instantiate");
             return null;
         }
         List<PhotonView> views = Views(prefab.transform);

@@ -151,8 +151,8 @@ public class PhotonView : Photon.MonoBehaviour
             Engine.Call(mb, m, args);
         }
         if (found) return;
-        Debug.LogError("PhotonView with ID " + viewID + " has no method \"" + methodName + "\" that takes " + args.Length + " argument(s): "
-            + string.Join(", ", args.Select(a => a == null ? "null" : a.GetType().Name)));
+        Debug.LogError("No [PunRPC] " + methodName + " on view " + viewID + " fits the arguments ("
+            + string.Join(", ", args.Select(a => a == null ? "null" : a.GetType().Name)) + ")");
     }
 
     /// <summary>The [PunRPC] method of that name whose parameters fit the arguments.</summary>

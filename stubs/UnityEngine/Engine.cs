@@ -184,7 +184,7 @@ namespace UnityEngine
         {
             if (!owner.gameObject.activeInHierarchy)
             {
-                Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
+                Debug.LogError("No coroutine runs on " + owner.name + " while it is hidden");
                 return null;
             }
             Routine r = new Routine { owner = owner, name = name, body = body };

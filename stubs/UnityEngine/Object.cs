@@ -116,7 +116,7 @@ namespace UnityEngine
                 received = true;
                 Engine.Call(mb, m, m.GetParameters().Length == 0 ? null : new[] { value });
             }
-            if (!received) Debug.LogError("SendMessage " + methodName + " has no receiver!");
+            if (!received) Debug.LogError("Nothing on " + name + " takes the message " + methodName);
         }
 
         internal void SetActiveSilently(bool value) { active = value; }
@@ -159,7 +159,7 @@ namespace UnityEngine
             MethodInfo m = Engine.FindMethod(GetType(), methodName, value == null ? -1 : 1);
             if (m == null || !typeof(IEnumerator).IsAssignableFrom(m.ReturnType))
             {
-                Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
+                Debug.LogError(GetType().Name + " has no coroutine named " + methodName);
                 return null;
             }
             object[] args = m.GetParameters().Length == 0 ? null : new[] { value };

@@ -39,7 +39,6 @@ namespace UnityEngine
 
     public class Collision
     {
-        public Collider collider;
     }
 
     public static class Physics
@@ -104,8 +103,8 @@ namespace UnityEngine
                     }
                     else if (isNew && (ra != null || rb != null))
                     {
-                        Send(a, b, "OnCollisionEnter", new Collision { collider = b });
-                        Send(b, a, "OnCollisionEnter", new Collision { collider = a });
+                        Send(a, b, "OnCollisionEnter", new Collision());
+                        Send(b, a, "OnCollisionEnter", new Collision());
                     }
                 }
             foreach ((Collider a, Collider b) in touching)

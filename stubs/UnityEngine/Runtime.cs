@@ -25,13 +25,7 @@ namespace UnityEngine
         public static bool HasKey(string key) { return values.ContainsKey(key); }
         public static void DeleteKey(string key) { values.Remove(key); }
         public static void DeleteAll() { values.Clear(); }
-        public static void SetInt(string key, int value) { values[key] = value; }
         public static void SetString(string key, string value) { values[key] = value; }
-
-        public static int GetInt(string key, int defaultValue = 0)
-        {
-            return values.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
-        }
 
         public static string GetString(string key, string defaultValue = "")
         {
