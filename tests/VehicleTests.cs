@@ -245,6 +245,7 @@ public class VehicleTests
         Assert.Equal(1, Play.Get<ScoreManager>("World").redPoint);
         Assert.Equal("Alice killed Bob", Play.Get<WorldManager>("World").txt_notification.text);
         Assert.Equal(ScoreHudManager.ic_tank, ScoreHudManager.icons[0].GetComponent<Image>().sprite);
+        Assert.StartsWith("BOB  +", ScoreHudManager.txt_killedPlayer.text);
         Assert.Equal(500 + 100, ScoreHudManager.tmp_warSupplyPoint);
         Play.NoErrors();
     }
