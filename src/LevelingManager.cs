@@ -54,8 +54,8 @@ public class LevelingManager : MonoBehaviour {
 		int nextLevel = 0;
 		// Spends experience one level's cost at a time and carries the remainder over, so one
 		// large award can raise several levels. Each pass spends the cost of the level it leaves,
-		// so a needExpForNext of zero or less never ends the loop.
-		while (currentExperience >= levels [currentLevel.level + nextLevel].needExpForNext) {
+		// so a needExpForNext of zero or less never ends the loop; it stops at the last level.
+		while (currentLevel.level + nextLevel < levels.Count - 1 && currentExperience >= levels [currentLevel.level + nextLevel].needExpForNext) {
 			currentExperience -= levels [currentLevel.level + nextLevel].needExpForNext;
 			nextLevel++;
 		}

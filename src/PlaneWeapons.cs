@@ -168,7 +168,7 @@ public class PlaneWeapons : MonoBehaviour
                 }
             }
             //BOMB
-            else if (hasBombWeapon && Input.GetKeyDown(KeyCode.Mouse1) && bombWeapon.currentFireRate > bombWeapon.fireRate)
+            else if (hasBombWeapon && Input.GetKeyDown(KeyCode.Mouse1) && bombWeapon.currentFireRate > bombWeapon.fireRate && !rs.isRepairing)
             {
                 bombWeapon.currentFireRate = 0;
                 pv.RPC("Bombardment", PhotonTargets.All);
@@ -273,20 +273,20 @@ public class PlaneWeapons : MonoBehaviour
         {
             if (col.tag == "BombHitbox")
             {
-                hitEntity = !col.GetComponent<SoldierHitBox>().TakeDamageFromSoldier(mg_damage, pv.viewID, true);
+                hitEntity |= !col.GetComponent<SoldierHitBox>().TakeDamageFromSoldier(mg_damage, pv.viewID, true);
                 playEffect = false;
             }
             else if (col.tag == "Tank")
             {
-                hitEntity = col.GetComponentInParent<VehicleHitBox>().TakeDamage(mg_damage, pv.viewID);
+                hitEntity |= col.GetComponentInParent<VehicleHitBox>().TakeDamage(mg_damage, pv.viewID);
             }
             else if (col.tag == "Plane")
             {
-                hitEntity = col.GetComponentInParent<VehicleHitBox>().TakeDamage(mg_damage, pv.viewID);
+                hitEntity |= col.GetComponentInParent<VehicleHitBox>().TakeDamage(mg_damage, pv.viewID);
             }
             else if (col.tag == "Turret")
             {
-                hitEntity = col.GetComponentInParent<VehicleHitBox>().TakeDamage(mg_damage, pv.viewID);
+                hitEntity |= col.GetComponentInParent<VehicleHitBox>().TakeDamage(mg_damage, pv.viewID);
             }
         }
 

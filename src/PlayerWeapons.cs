@@ -21,7 +21,8 @@ public class PlayerWeapons : MonoBehaviour
     public ThirdPersonInput tpi;
     public GameObject btn_Shoot;
 
-    private bool isPrimaryWeapon = true;
+    // Start's first ChangeWeapon flips this, so the soldier begins with the primary weapon.
+    private bool isPrimaryWeapon = false;
 
     public void ChangeWeapon()
     {

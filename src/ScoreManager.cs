@@ -242,16 +242,16 @@ public class ScoreManager : MonoBehaviour {
 
 		LevelingManager lm = GetComponent<LevelingManager>() as LevelingManager;
 		img_resultCurrentRank.sprite = lm.currentLevel.rank.icon;
-		// On every fifth level (level mod 5 equal to 4) the next rank icon is shown; indexes level
-		// + 1, so the top level must not be last in the list.
+		// On every fifth level (level mod 5 equal to 4) the next rank icon is shown; the top level,
+		// last in the list, shows its own.
 		if ((lm.currentLevel.level % 5) == 4) {
 			img_resultTargetRank.gameObject.SetActive(true);
-			img_resultTargetRank.sprite = lm.levels[lm.currentLevel.level + 1].rank.icon;
+			img_resultTargetRank.sprite = lm.levels[Mathf.Min(lm.currentLevel.level + 1, lm.levels.Count - 1)].rank.icon;
 		}
 
 		txt_resultRankName.text = lm.currentLevel.rank.name;
 		txt_resultExperience.text = lm.currentExperience.ToString() + " / " + lm.currentLevel.needExpForNext.ToString();
-		txt_resultTargetRank.text = "RANK " + lm.levels[lm.currentLevel.level + 1].level.ToString();
+		txt_resultTargetRank.text = "RANK " + lm.levels[Mathf.Min(lm.currentLevel.level + 1, lm.levels.Count - 1)].level.ToString();
 
 		Vector3 expScale = rt_experienceBar.localScale;
 		float currentExperience = lm.currentExperience;
@@ -322,9 +322,9 @@ public class ScoreManager : MonoBehaviour {
 		if (PhotonNetwork.isMasterClient) {
 			print("currentTimer" + currentTimer);
 
-			// A new master resumes the timer; at 1 or less it assumes the round has ended and
-			// resumes the new-round countdown instead.
-			if (currentTimer <= 1) {
+			// A new master resumes the timer; once the round has ended (on points or time), or at 1
+			// or less, it resumes the new-round countdown instead.
+			if (isRoundFinished || currentTimer <= 1) {
 				StartCoroutine("NewRoundTimer");
 			} else {
 				StartCoroutine("CountTimer");
@@ -483,14 +483,15 @@ public class ScoreManager : MonoBehaviour {
 
 	[PunRPC]
 	public void AddPointRedTeam(int redTeamPoint) {
-		redPoint = redTeamPoint;
+		// Each kill sends one point to add, so kills sent at the same moment all count.
+		redPoint += redTeamPoint;
 		Vector3 scale = redBG.localScale;
-		float redTeamPointFloat = redTeamPoint;
+		float redTeamPointFloat = redPoint;
 		// Bar width is the fraction of the winning score, e.g. 30 of 50 gives 0.6.
 		scale.x = redTeamPointFloat/GameSettings.roundWinPoint;
 		redBG.localScale = scale;
 
-		txt_redTeamPoint.text = redTeamPoint.ToString();
+		txt_redTeamPoint.text = redPoint.ToString();
 		if (PhotonNetwork.isMasterClient) {
 			// Only the master ends the round, and isRoundFinished stops a second EndGame.
 			if (redPoint >= GameSettings.roundWinPoint && !isRoundFinished) {
@@ -501,12 +502,12 @@ public class ScoreManager : MonoBehaviour {
 
 	[PunRPC]
 	public void AddPointBlueTeam(int blueTeamPoint) {
-		bluePoint = blueTeamPoint;
+		bluePoint += blueTeamPoint;
 		Vector3 scale = blueBG.localScale;
-		float blueTeamPointFloat = blueTeamPoint;
+		float blueTeamPointFloat = bluePoint;
 		scale.x = blueTeamPointFloat/GameSettings.roundWinPoint;
 		blueBG.localScale = scale;
-		txt_blueTeamPoint.text = blueTeamPoint.ToString();
+		txt_blueTeamPoint.text = bluePoint.ToString();
 
 		if (PhotonNetwork.isMasterClient) {
 			if (bluePoint >= GameSettings.roundWinPoint && !isRoundFinished) {

@@ -22,7 +22,7 @@ public class SetupPlaneStats : MonoBehaviour
     {
         if (PhotonNetwork.isMasterClient && planeHealth.currentHealth > 0)
         {
-            photonView.RPC("SetupPlane", newPlayer, currentLevel, planeWeapons.mg_damage, planeWeapons.bomb_damage, flightSystem.Speed,
+            photonView.RPC("SetupPlane", newPlayer, currentLevel, planeWeapons.mg_damage, planeWeapons.bomb_damage, flightSystem.SpeedMax,
                 planeHealth.health, planeHealth.currentHealth, flightSystem.RotationSpeed, planeWeapons.bombWeapon.fireRate);
 
             photonView.RPC("SyncHealth", newPlayer, planeHealth.currentHealth);

@@ -24,7 +24,7 @@ public class SetupTankStats : MonoBehaviour
     {
         if (PhotonNetwork.isMasterClient && tankHealth.currentHealth > 0)
         {
-            photonView.RPC("SetupTank", newPlayer, currentLevel, tankGunController.damage, tankController.speed, tankController.engineTorque,
+            photonView.RPC("SetupTank", newPlayer, currentLevel, tankGunController.damage, tankController.maxSpeed, tankController.engineTorque,
                 tankHealth.health, tankHealth.currentHealth, tankGunController.reloadTime);
 
             photonView.RPC("SyncHealth", newPlayer, tankHealth.currentHealth);

@@ -271,12 +271,12 @@ public class VehicleHealth : MonoBehaviour
             ScoreManager sm = WorldManager.worldTransform.GetComponent<ScoreManager>();
             if (vehicleTeam != "Red Force")
             {
-                int tmpPointRed = sm.redPoint + 1;
+                int tmpPointRed = 1;
                 WorldManager.worldTransform.GetComponent<PhotonView>().RPC("AddPointRedTeam", PhotonTargets.All, tmpPointRed);
             }
             else
             {
-                int tmpPointBle = sm.bluePoint + 1;
+                int tmpPointBle = 1;
                 WorldManager.worldTransform.GetComponent<PhotonView>().RPC("AddPointBlueTeam", PhotonTargets.All, tmpPointBle);
             }
 

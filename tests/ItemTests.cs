@@ -109,11 +109,13 @@ public class ItemTests
         PlayerHealth alice = Battle.Deploy("act_DeploySniper");
         PlayerWeapons pw = alice.GetComponent<PlayerWeapons>();
         CoverShooter.ThirdPersonController tpc = alice.GetComponent<CoverShooter.ThirdPersonController>();
-        Assert.Equal("pistol", pw.currentWeapon._name);
-        Assert.False(pw.btn_Shoot.activeSelf);
+        Assert.Equal("sniperRifle", pw.currentWeapon._name);
 
+        Play.Run("key Alpha1");
+        Assert.Equal("sniperRifle", pw.currentWeapon._name);
         Play.Run("key Alpha2");
         Assert.Equal("pistol", pw.currentWeapon._name);
+        Assert.False(pw.btn_Shoot.activeSelf);
         Play.Run("key Alpha1");
         Assert.Equal("sniperRifle", pw.currentWeapon._name);
         Assert.Equal(pw.weapons[0].mainWeapon, tpc.equipped.RightItem);

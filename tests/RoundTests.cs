@@ -78,7 +78,7 @@ public class RoundTests
         Assert.False(alice);
 
         // A point after the end starts no second end.
-        sm.pv.RPC("AddPointRedTeam", PhotonTargets.All, 51);
+        sm.pv.RPC("AddPointRedTeam", PhotonTargets.All, 1);
         Assert.Equal(2000 + reward, EncryptedPlayerPrefs.GetInt("warSupply"));
         Play.Run("wait 1.05");
         Assert.Equal("Next Battle: 14 seconds...", sm.txt_resultNewRound.text);
@@ -107,15 +107,28 @@ public class RoundTests
         Assert.Equal("00:09", sm.txt_Timer.text);
         Assert.False(PhotonNetwork.room.IsOpen);
 
-        // Time runs out with blue ahead: the red player is defeated.
+        // Time runs out with blue ahead: the red player, raised to the last level, is defeated.
         sm.pv.RPC("AddPointBlueTeam", PhotonTargets.All, 1);
+        LevelingManager lm = Play.Get<LevelingManager>("World");
+        lm.AddExperience(25000);
+        Assert.Equal(30, lm.currentLevel.level);
         Play.Run("wait 9");
-        Assert.Equal("DEFEATED", sm.txt_resultTopText.text);
+        Assert.Equal(("DEFEATED", "RANK 30"), (sm.txt_resultTopText.text, sm.txt_resultTargetRank.text));
         Assert.InRange(int.Parse(sm.txt_resultRewards.text), 50, 99);
 
         // A master who takes over at the end counts down to the next battle.
         PhotonNetwork.SetMasterClient(bob);
         Play.Run("wait 0.1");
+        PhotonNetwork.SetMasterClient(PhotonNetwork.player);
+        Play.Run("wait 15.2");
+        Assert.False(sm);
+
+        // The master ends the next round on points and leaves with time left: the new master
+        // counts down to the battle after.
+        sm = Play.Get<ScoreManager>("World");
+        PhotonNetwork.SetMasterClient(bob);
+        Play.Run("wait 1.1");
+        sm.pv.RPC("EndGame", PhotonTargets.All, null);
         PhotonNetwork.SetMasterClient(PhotonNetwork.player);
         Play.Run("wait 15.2");
         Assert.False(sm);

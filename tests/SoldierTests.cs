@@ -23,7 +23,7 @@ public class SoldierTests
         PlayerInventory inv = ph.GetComponent<PlayerInventory>();
         Assert.True(inv.btn_Ammopack.activeSelf && !inv.btn_Medipack.activeSelf && !inv.btn_AntiTank.activeSelf);
         Assert.Equal("2", inv.consumables[0].txt_consumableCount.text);
-        Assert.Equal("pistol", ph.GetComponent<PlayerWeapons>().currentWeapon._name);
+        Assert.Equal("rifle", ph.GetComponent<PlayerWeapons>().currentWeapon._name);
         Assert.False(ScoreManager.deploymentMainScreen.activeSelf);
         Assert.Equal(ph.playerCam.transform, WorldManager.currentCamera);
 
@@ -90,6 +90,9 @@ public class SoldierTests
         Assert.Equal(1, PhotonNetwork.player.GetScore("kills"));
         Assert.Equal(1, EncryptedPlayerPrefs.GetInt("rating"));
         Assert.Equal(1, Play.Get<ScoreManager>("World").redPoint);
+        // A red teammate's kill at the same moment sends its point too: both count.
+        Play.Get<ScoreManager>("World").pv.RPC("AddPointRedTeam", PhotonTargets.All, 1);
+        Assert.Equal(2, Play.Get<ScoreManager>("World").redPoint);
         Assert.Equal("Alice killed Bob", Play.Get<WorldManager>("World").txt_notification.text);
         Assert.Equal("BOB  +33", ScoreHudManager.txt_killedPlayer.text);
         Assert.Single(ScoreHudManager.icons);
