@@ -193,16 +193,13 @@ public class PlayerHealth : MonoBehaviour
                     rating++;
                     EncryptedPlayerPrefs.SetInt("rating", rating);
                     txt_Rating.text = rating.ToString();
-                    ScoreManager sm = WorldManager.worldTransform.GetComponent<ScoreManager>();
                     if (playerTeam != "Red Force")
                     {
-                        int tmpPointRed = 1;
-                        WorldManager.worldTransform.GetComponent<PhotonView>().RPC("AddPointRedTeam", PhotonTargets.All, tmpPointRed);
+                        WorldManager.worldTransform.GetComponent<PhotonView>().RPC("AddPointRedTeam", PhotonTargets.All, 1);
                     }
                     else
                     {
-                        int tmpPointBle = 1;
-                        WorldManager.worldTransform.GetComponent<PhotonView>().RPC("AddPointBlueTeam", PhotonTargets.All, tmpPointBle);
+                        WorldManager.worldTransform.GetComponent<PhotonView>().RPC("AddPointBlueTeam", PhotonTargets.All, 1);
                     }
                 }
             }

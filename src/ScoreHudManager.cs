@@ -224,8 +224,7 @@ public class ScoreHudManager : MonoBehaviour
         // achievement points are kept whole.
         if (hudReason != "capture" && hudReason != "achivment")
         {
-            int tmpPoint = Mathf.RoundToInt(point / 3);
-            point = tmpPoint;
+            point = Mathf.RoundToInt(point / 3);
         }
 
         print("hudReason=" + hudReason + " hitObjectType=" + hitObjectType + " killedName=" + killedName + " point=" + point + " isHeadshot=" + isHeadshot + " isDestroyed=" + isDestroyed);

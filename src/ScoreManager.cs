@@ -240,7 +240,7 @@ public class ScoreManager : MonoBehaviour {
 		txt_RedFlagCapture.text = redCaptureFlagScore.ToString();
 		txt_BlueFlagCapture.text = blueCaptureFlagScore.ToString();
 
-		LevelingManager lm = GetComponent<LevelingManager>() as LevelingManager;
+		LevelingManager lm = GetComponent<LevelingManager>();
 		img_resultCurrentRank.sprite = lm.currentLevel.rank.icon;
 		// On every fifth level (level mod 5 equal to 4) the next rank icon is shown; the top level,
 		// last in the list, shows its own.
@@ -431,7 +431,7 @@ public class ScoreManager : MonoBehaviour {
 			//this position is based on prefab
 
 			Vector3 pos = new Vector3(0, posy, 0);
-			GameObject prefab = Instantiate(leaderBoardPrefab, redList.transform.position, Quaternion.identity) as GameObject;
+			GameObject prefab = Instantiate(leaderBoardPrefab, redList.transform.position, Quaternion.identity);
 			prefab.transform.SetParent(redList.transform, false);
 			prefab.transform.localPosition = pos;
 			// Rows stack downward from y 215 in steps of 60, e.g. the third row sits at 95.
@@ -457,7 +457,7 @@ public class ScoreManager : MonoBehaviour {
 		for (int i = 0; i < playerList_Blue.Count; i++) {
 			//this position is based on prefab
 			Vector3 pos = new Vector3(0, blue_posy, 0);
-			GameObject prefab = Instantiate(leaderBoardPrefab, blueList.transform.position, Quaternion.identity) as GameObject;
+			GameObject prefab = Instantiate(leaderBoardPrefab, blueList.transform.position, Quaternion.identity);
 			prefab.transform.SetParent(blueList.transform, false);
 			prefab.transform.localPosition = pos;
 			blue_posy -= height;

@@ -71,7 +71,6 @@ public class VehicleHealth : MonoBehaviour
             txt_Health.text = currentHealth.ToString();
             worldHealthUI.SetActive(false);
             int hp25value = Mathf.RoundToInt(health * 0.25f);
-            int hp50value = Mathf.RoundToInt(health * 0.5f);
 
             if (currentHealth < hp25value)
             {
@@ -250,7 +249,7 @@ public class VehicleHealth : MonoBehaviour
     }
     public void ExplodeExitPlane()
     {
-        GameObject go = Instantiate(destroyFX, transform.position, Quaternion.Euler(new Vector3(-90, 0, 0)));
+        Instantiate(destroyFX, transform.position, Quaternion.Euler(new Vector3(-90, 0, 0)));
         if (pv.isMine)
         {
             PhotonNetwork.Destroy(gameObject);
@@ -268,16 +267,13 @@ public class VehicleHealth : MonoBehaviour
             WorldManager.worldTransform.GetComponent<PhotonView>().RPC("AddNotification", PhotonTargets.All, 1500, killerView.owner.NickName, vehicleTeam, pv.owner.NickName);
             ScoreHudManager.HudResult("damage", ScoreHud_Name, pv.owner.NickName, ScoreHud_ExplodePoint, false, true);
             
-            ScoreManager sm = WorldManager.worldTransform.GetComponent<ScoreManager>();
             if (vehicleTeam != "Red Force")
             {
-                int tmpPointRed = 1;
-                WorldManager.worldTransform.GetComponent<PhotonView>().RPC("AddPointRedTeam", PhotonTargets.All, tmpPointRed);
+                WorldManager.worldTransform.GetComponent<PhotonView>().RPC("AddPointRedTeam", PhotonTargets.All, 1);
             }
             else
             {
-                int tmpPointBle = 1;
-                WorldManager.worldTransform.GetComponent<PhotonView>().RPC("AddPointBlueTeam", PhotonTargets.All, tmpPointBle);
+                WorldManager.worldTransform.GetComponent<PhotonView>().RPC("AddPointBlueTeam", PhotonTargets.All, 1);
             }
 
         }
@@ -324,7 +320,7 @@ public class VehicleHealth : MonoBehaviour
             {
                 PlayerHealth ph = GetComponent<TurretNetwork>().currentDriver.GetComponent<PlayerHealth>();
                 ph.TakeDamage(100000, killerID, false);
-                ph.deathCam.target = killerTransform.transform;
+                ph.deathCam.target = killerTransform;
 
 
                 WorldManager.currentCamera = ph.deathCam.transform;
