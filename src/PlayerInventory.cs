@@ -5,12 +5,12 @@ using UnityEngine;
 using UnityEngine.UI;
 using CoverShooter;
 
-/// <summary>
-/// Class-wide and static, so one flag serves every PlayerInventory on this client. Only the owner's
-/// coroutines clear it, after the throw or when the bandage timer ends.
-/// </summary>
 public class PlayerInventory : MonoBehaviour
 {
+    /// <summary>
+    /// Class-wide and static, so one flag serves every PlayerInventory on this client. Only the
+    /// owner's coroutines clear it, after the throw or when the bandage timer ends.
+    /// </summary>
     public static bool isUsingSkill = false;
 
     /// <summary>
@@ -640,17 +640,17 @@ public class PlayerInventory : MonoBehaviour
     {
         img_healingCircle.gameObject.SetActive(false);
 
-        foreach (var VARIABLE in myMines)
+        foreach (var mine in myMines)
         {
-            PhotonNetwork.Destroy(VARIABLE);
+            PhotonNetwork.Destroy(mine);
         }
-        foreach (var VARIABLE in myAmmoPacks)
+        foreach (var ammopack in myAmmoPacks)
         {
-            PhotonNetwork.Destroy(VARIABLE);
+            PhotonNetwork.Destroy(ammopack);
         }
-        foreach (var VARIABLE in myMedipacks)
+        foreach (var medipack in myMedipacks)
         {
-            PhotonNetwork.Destroy(VARIABLE);
+            PhotonNetwork.Destroy(medipack);
         }
         
     }

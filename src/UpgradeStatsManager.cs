@@ -193,8 +193,8 @@ public class UpgradeStatsManager : MonoBehaviour {
             UpgradableUnit.TankUpgrades next = tus[level];
             txt_upgradeCost.text = next.upgradePrice.ToString();
 
-            Vector3 nextVecBD = new Vector3(next.tank_damage, 1, 1);
-            tank_damage.nextLevel.localScale = nextVecBD;
+            Vector3 nextVecD = new Vector3(next.tank_damage, 1, 1);
+            tank_damage.nextLevel.localScale = nextVecD;
             tank_damage.nextLevel.GetComponent<Image>().color = increaseColor;
 
             Vector3 nextVecH = new Vector3(next.health, 1, 1);
@@ -265,8 +265,8 @@ public class UpgradeStatsManager : MonoBehaviour {
             UpgradableUnit.SoldierUpgrades next = sus[level];
             txt_upgradeCost.text = next.upgradePrice.ToString();
 
-            Vector3 nextVecBD = new Vector3(next.damage, 1, 1);
-            soldier_damage.nextLevel.localScale = nextVecBD;
+            Vector3 nextVecD = new Vector3(next.damage, 1, 1);
+            soldier_damage.nextLevel.localScale = nextVecD;
             soldier_damage.nextLevel.GetComponent<Image>().color = increaseColor;
 
             Vector3 nextVecH = new Vector3(next.health, 1, 1);
